@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BackupAgent.Diagnostics.Interfaces;
 using log4net.Config;
@@ -19,6 +20,7 @@ namespace BackupAgent.Diagnostics
         /// isDiagnosticActive false, so such an instance logs nothing.
         /// </summary>
         private string logName = "main4NetLogger";
+        private List<DiagnosticsListner> diagnosticsListners = new List<DiagnosticsListner>();
         #endregion
 
         #region Constructors
@@ -71,6 +73,7 @@ namespace BackupAgent.Diagnostics
             {
                 // render the string output according to log4net settings
                 returnValue = this.Log(level, RenderString(info));
+                diagnosticsListners.ForEach(listner => listner.AddedDiagnosticsInfomation(info));
             }
 
             return returnValue;
@@ -182,7 +185,7 @@ namespace BackupAgent.Diagnostics
         public override bool RegisterDiagnosticsListner(DiagnosticsListner diagnosticsListner)
         {
             bool returnValue = true;
-
+            diagnosticsListners.Add(diagnosticsListner);
             return returnValue;
         }
 
@@ -194,6 +197,7 @@ namespace BackupAgent.Diagnostics
         public override bool UnRegisterDiagnosticsListner(DiagnosticsListner diagnosticsListner)
         {
             bool returnValue = true;
+            diagnosticsListners.Remove(diagnosticsListner);
             return returnValue;
         }
 

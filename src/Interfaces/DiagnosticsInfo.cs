@@ -62,7 +62,7 @@ namespace BackupAgent.Diagnostics.Interfaces
     /// <summary>
     /// DiagnosticsInfo class to create a common log information structure
     /// </summary>
-    public class DiagnosticsInfo
+    public class DiagnosticsInfo : DiagnosticsEvent
     {
         #region Private Members
         /// <summary>
@@ -367,6 +367,30 @@ namespace BackupAgent.Diagnostics.Interfaces
                 return message;
             }
         }
+
+        #endregion
+
+        #region DiagnosticsEvent
+
+        public override string GetLevel() { return Level; }
+
+        public override int GetInfoLevel() { return InfoLevel; }
+
+        public override String GetClassName() { return ClassName; }
+
+        public override String GetFunctionName() { return FunctionName; }
+
+        public override String GetParameters() { return Parameters; }
+
+        public override String GetInformation() { return Information; }
+
+        public override String GetException() { return Exception; }
+
+        public override String GetStacktrace() { return Stacktrace; }
+
+        public override DateTime GetCreationDateTime() { return CreationDateTime; }
+
+        public override String GetDiagnostigMessage() { return DiagnostigMessage; }
 
         #endregion
     }

@@ -1,8 +1,8 @@
 namespace BackupAgent.Diagnostics.Interfaces
 {
     /// <summary>
-    /// Implemented by code that wants to receive log events; registration on Log4NetDiagnosticImpl
-    /// currently keeps no listeners.
+    /// Implemented by code that wants to receive log events; Log4NetDiagnosticImpl hands each
+    /// logged DiagnosticsInfo to every registered listener.
     /// </summary>
     public interface DiagnosticsListner
     {
