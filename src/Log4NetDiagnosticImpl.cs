@@ -214,10 +214,9 @@ namespace BackupAgent.Diagnostics
         {
             DiagnosticsInfo returnValue = null;
 
-            // Frame 2 skips this method and the ReportDiaganostigInformation overload that called
-            // it, so it names the caller of that overload; calling from a different depth records
-            // the wrong method.
-            StackFrame frame = new StackFrame(2, true);
+            // The first frame outside this class names the caller of the service, whichever
+            // overload it called.
+            StackFrame frame = new StackTrace(1, true).GetFrames().First(callerFrame => callerFrame.GetMethod().ReflectedType != typeof(Log4NetDiagnosticImpl));
 
             Type currentClass = frame.GetMethod().ReflectedType;
             string methodName = frame.GetMethod().Name;
