@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -34,11 +35,11 @@ namespace BackupAgent.Diagnostics.Tests
 
         private class RecordingListner : DiagnosticsListner
         {
-            public DiagnosticsEvent[] Received = new DiagnosticsEvent[0];
+            public List<DiagnosticsEvent> Received = new List<DiagnosticsEvent>();
 
             public void AddedDiagnosticsInfomation(DiagnosticsEvent diagnosticsEvent)
             {
-                Received = Received.Concat(new[] { diagnosticsEvent }).ToArray();
+                Received.Add(diagnosticsEvent);
             }
         }
 
