@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using BackupAgent.Diagnostics;
 using BackupAgent.Diagnostics.Interfaces;
@@ -9,7 +11,7 @@ using log4net;
 using log4net.Appender;
 using Xunit;
 
-// DiagnosticsService and AnalyticsLogger keep static state without locking.
+// DiagnosticsService and AnalyticsLogger keep static state that each test sets up anew.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BackupAgent.Diagnostics.Tests
@@ -59,6 +61,19 @@ namespace BackupAgent.Diagnostics.Tests
             Assert.True(replaced.Log(DiagnosticLevel.Low, "active"));
             Assert.True(DiagnosticsService.GetDiagnosticsService(DiagnosticsService.LoggerInstance.ServiceState).Log(DiagnosticLevel.Low, "state"));
             Assert.Equal(new[] { "INFO Scheduler: active", "INFO ServiceState: state" }, Entries());
+
+            // threads that ask for a service first at the same time share one instance
+            IDictionary cache = (IDictionary)typeof(DiagnosticsService).GetField("diagnosticsServices", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            for (int round = 0; round < 1000; round++)
+            {
+                cache.Clear();
+                DiagnosticsService[] services = new DiagnosticsService[4];
+                Barrier barrier = new Barrier(services.Length);
+                Thread[] threads = Enumerable.Range(0, services.Length).Select(i => new Thread(() => { barrier.SignalAndWait(); services[i] = DiagnosticsService.Instance; })).ToArray();
+                Array.ForEach(threads, thread => thread.Start());
+                Array.ForEach(threads, thread => thread.Join());
+                Assert.All(services, service => Assert.Same(services[0], service));
+            }
         }
 
         [Fact]

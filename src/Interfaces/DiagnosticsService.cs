@@ -148,21 +148,23 @@ namespace BackupAgent.Diagnostics.Interfaces
         }
 
         /// <summary>
-        /// Overwrites or adds the entry for one logger; the dictionary has no locking, so calls
-        /// from several threads can race.
+        /// Overwrites or adds the entry for one logger, holding the dictionary's lock.
         /// </summary>
         private static void ResetDiagnosticServices(LoggerInstance logger, bool activateDiagnostics)
         {
             string loggerInstanceString = logger.ToString();
 
-            if (diagnosticsServices.ContainsKey(loggerInstanceString))
+            lock (diagnosticsServices)
             {
-                // Code still holding the old instance keeps its old activateDiagnostics setting.
-                diagnosticsServices[loggerInstanceString] = new Log4NetDiagnosticImpl(loggerInstanceString, activateDiagnostics);
-            }
-            else
-            {
-                diagnosticsServices.Add(loggerInstanceString, new Log4NetDiagnosticImpl(loggerInstanceString, activateDiagnostics));
+                if (diagnosticsServices.ContainsKey(loggerInstanceString))
+                {
+                    // Code still holding the old instance keeps its old activateDiagnostics setting.
+                    diagnosticsServices[loggerInstanceString] = new Log4NetDiagnosticImpl(loggerInstanceString, activateDiagnostics);
+                }
+                else
+                {
+                    diagnosticsServices.Add(loggerInstanceString, new Log4NetDiagnosticImpl(loggerInstanceString, activateDiagnostics));
+                }
             }
         }
 
@@ -177,11 +179,14 @@ namespace BackupAgent.Diagnostics.Interfaces
         {
             // The first call for a logger fixes activateDiagnostics; later calls with a different
             // flag get the cached instance unchanged.
-            if (!diagnosticsServices.ContainsKey(logger.ToString()))
+            lock (diagnosticsServices)
             {
-                diagnosticsServices[logger.ToString()] = new Log4NetDiagnosticImpl(logger.ToString(), activateDiagnostics);
+                if (!diagnosticsServices.ContainsKey(logger.ToString()))
+                {
+                    diagnosticsServices[logger.ToString()] = new Log4NetDiagnosticImpl(logger.ToString(), activateDiagnostics);
+                }
+                return diagnosticsServices[logger.ToString()];
             }
-            return diagnosticsServices[logger.ToString()];
         }
 
         /// <summary>
