@@ -221,9 +221,9 @@ namespace BackupAgent.Diagnostics
             Type currentClass = frame.GetMethod().ReflectedType;
             string methodName = frame.GetMethod().Name;
 
-            // The level is always within 0 to 8 for defined enum values; Type.Equals with a string
-            // is never true, so that check always passes.
-            if ((int)diagnosticLevel >= 0 && (int)diagnosticLevel <= 8 && !currentClass.Equals(System.String.Empty) && !methodName.Equals(System.String.Empty))
+            // The level is always within BelowLow to Events for defined enum values; Type.Equals
+            // with a string is never true, so that check always passes.
+            if (diagnosticLevel >= DiagnosticLevel.BelowLow && diagnosticLevel <= DiagnosticLevel.Events && !currentClass.Equals(System.String.Empty) && !methodName.Equals(System.String.Empty))
             {
                 // Exception and stack trace are both needed; if either is null or empty both are
                 // dropped and the entry renders without them.
