@@ -184,9 +184,8 @@ namespace BackupAgent.Diagnostics
         /// <returns>registering successful, so true</returns>
         public override bool RegisterDiagnosticsListner(DiagnosticsListner diagnosticsListner)
         {
-            bool returnValue = true;
             diagnosticsListners.Add(diagnosticsListner);
-            return returnValue;
+            return true;
         }
 
         /// <summary>
@@ -196,9 +195,8 @@ namespace BackupAgent.Diagnostics
         /// <returns>unregistering successful, so true</returns>
         public override bool UnRegisterDiagnosticsListner(DiagnosticsListner diagnosticsListner)
         {
-            bool returnValue = true;
             diagnosticsListners.Remove(diagnosticsListner);
-            return returnValue;
+            return true;
         }
 
         /// <summary>
